@@ -1,0 +1,86 @@
+using System;
+using System.Runtime.CompilerServices;
+
+using Ixvera.Proglibs.Ipc2;
+
+namespace Ixvera.IFace.Aai {
+	/// <summary>
+	/// Client-side endpoint for the edit-group-membership reply handler. It receives Done and
+	/// remove-ref messages. Every call is logged.
+	/// </summary>
+	internal class EditGroupMembershipReplyHandlerStub : IStub {
+		private readonly byte mModuleId;
+		private readonly ConnectionHandler mConnection;
+		private readonly IInterfaceBrokers mBrokers;
+		private int mReferenceCount = 1;
+
+		internal EditGroupMembershipReplyHandlerStub(object key, int id, ConnectionHandler ch,
+		IInterfaceBrokers brokers, IEditGroupMembershipReplyHandler instance) {
+			mModuleId = ch.GetModuleId("aai");
+			Key = key;
+			Id = id;
+			mConnection = ch;
+			mBrokers = brokers;
+			Instance = instance;
+		}
+
+		internal IEditGroupMembershipReplyHandler Instance { get; private set; }
+		public int Id { get; private set; }
+		public object Key { get; private set; }
+
+		public bool LogCall(int methodId)
+		{
+			bool logCall = true;
+			return logCall;
+		}
+
+		public ByteStream Receive(ByteStream data, ConnectionHandler ch) {
+			ByteStream retVal = null;
+			System.Byte localModuleId = ByteMarshaller.Decode(data.Reader, ch);
+			System.Int32 localFunctionId = IntMarshaller.Decode(data.Reader, ch);
+			FunctionID id = (FunctionID)localFunctionId;
+			switch (id) {
+				// Uses the same remove-ref layout as the proxy sends: the whole count as one int.
+				case FunctionID.EDITGROUPMEMBERSHIPREPLYHANDLER__REMOVE_REF: {
+					System.Int32 amount = IntMarshaller.Decode(data.Reader, ch);
+					DecreaseReferenceCountLocked(amount);
+					retVal = ch.Allocate(0);
+					ch.Free(data);
+				}
+				break;
+
+				case FunctionID.EDITGROUPMEMBERSHIPREPLYHANDLER_DONE: {
+					EditGroupMembershipResult _result = EditGroupMembershipResultMarshaller.Decode(data.Reader, ch);
+					ch.Free(data);
+					Instance.Done(_result);
+					{
+						int sizenr = 0;
+						retVal = ch.Allocate(sizenr);
+					}
+				}
+				break;
+
+				// Any id other than remove-ref or Done is fatal. The request buffer is not freed.
+				default:
+					Ixvera.Proglibs.Dus.Dus.Fatal("Unsupported method: " + localFunctionId, "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\aai.ifcodegen\\generated\\cs2\\aai\\csharp2\\src\\EditGroupMembershipReplyHandlerStub.cs", 85, "Receive");
+					break;
+			}
+			return retVal;
+		}
+
+		public void IncreaseReferenceCount() {
+			mReferenceCount++;
+		}
+		/// <summary>
+		/// The assertion fires when more references are removed than were added.
+		/// </summary>
+		public int DecreaseReferenceCount(int amount)	{
+			mReferenceCount -= amount;
+			Ixvera.Proglibs.Dus.Dus.Assert(mReferenceCount >= 0, "Negative reference count", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\aai.ifcodegen\\generated\\cs2\\aai\\csharp2\\src\\EditGroupMembershipReplyHandlerStub.cs", 103, "DecreaseReferenceCount");
+			return mReferenceCount;
+		}
+		private void DecreaseReferenceCountLocked(int amount) {
+			mConnection.DecreaseStubReferenceCount(this, amount, typeof(IEditGroupMembershipReplyHandler));
+		}
+	}
+}
