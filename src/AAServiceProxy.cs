@@ -1,10 +1,6 @@
 using System;
 using Ixvera.Proglibs.Dus;
-using Ixvera.Proglibs.Dts;
 using Ixvera.Proglibs.Ipc2;
-using userlogin.Interface2;
-using datetime.Interface2;
-using dus.Interface2;
 
 namespace Ixvera.IFace.Aai 
 {

@@ -1,31 +1,8 @@
 using Ixvera.Proglibs.Dus;
-using Ixvera.Proglibs.Dts;
 using Ixvera.Proglibs.Ipc2;
-using userlogin.Interface2;
-using datetime.Interface2;
-using dus.Interface2;
 
 namespace Ixvera.IFace.Aai
 {	
-	/// <summary>
-	/// The numbers go on the wire and must match the peer; a value shared by both proxies and stubs
-	/// may not be reused or renumbered.
-	/// </summary>
-	internal enum FunctionID: int {
-		AASERVICE__CONNECT = 0,
-		AASERVICE__REMOVE_REF = 1,
-		AASERVICE_REGISTER_CLIENT = 2,
-		AASERVICE_GET_SETTINGS_SERVER = 3,
-		SERVERSESSION__REMOVE_REF = 4,
-		SERVERSESSION_UNREGISTER = 5,
-		SERVERSESSION_GET_PASSWORD_HANDLER = 6,
-		SERVERSESSION_GET_USERS_AND_GROUPS_SERVER = 7,
-		SERVERSESSION_GET_CLUSTER_SECURITY_SERVER = 8,
-		SERVERSESSION_GET_EMAIL_ADDRESS_SERVER = 9,
-		SERVERSESSION_GET_DOMAIN_CONFIGURATOR = 10,
-		SERVERSESSION_GET_HOTFOLDER_SERVER = 11
-	};
-
 	/// <summary>
 	/// Server-side receiver for AAService calls; it decodes the function id and runs the call on
 	/// Instance.

@@ -4,10 +4,8 @@ using System.IO;
 using System.Text;
 
 using Ixvera.Proglibs;
-using Ixvera.Proglibs.Debug;
 using Ixvera.Proglibs.Ipc2;
 
-using Ixvera.UserLogin.IFace;
 
 // Generated code.
 namespace Ixvera.IFace.Aai

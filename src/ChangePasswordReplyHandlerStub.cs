@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using Ixvera.Proglibs.Dus;
-using Ixvera.Proglibs.Datetime.Csharp2;
 using Ixvera.Proglibs.Ipc2;
-using Ixvera.Proglibs.Userlogin.Csharp2;
 
 using ChangePasswordFailureReasonD_List = System.Collections.Generic.List<Ixvera.IFace.Aai.ChangePasswordFailureReason>;
-using CredentialsD_List = System.Collections.Generic.List<Ixvera.IFace.Aai.Credentials>;
 using UserMessageList = System.Collections.Generic.List<Ixvera.IFace.Aai.UserMessage>;
 
 namespace Ixvera.IFace.Aai

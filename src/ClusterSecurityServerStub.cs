@@ -3,7 +3,6 @@ namespace Ixvera.IFace.Aai
     using System;
     using Ixvera.Proglibs.Ipc2;
     using Ixvera.Proglibs.Dus;
-    using Ixvera.Proglibs.Log2;
 
     /// <summary>
     /// Server-side dispatcher for one IClusterSecurityServer instance. It decodes the function id

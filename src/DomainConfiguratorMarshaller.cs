@@ -3,7 +3,6 @@ using Ixvera.Proglibs.Ipc2;
 using System.IO;
 
 using Ixvera.IFace.Userlogin;
-using Ixvera.Proglibs.Datetime;
 
 
 namespace Ixvera.IFace.Aai

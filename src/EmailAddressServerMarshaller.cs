@@ -4,7 +4,6 @@ namespace Ixvera.IFace.Aai
     using System.IO;
     using Ixvera.Proglibs.Dus;
     using Ixvera.Proglibs.Ipc2;
-    using Ixvera.Proglibs.Log2;
 
 
     #region 	// Type: EmailAddressServer

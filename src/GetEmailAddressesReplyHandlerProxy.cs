@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using Ixvera.Proglibs.Dus;
-using Ixvera.IFace.Library;
 using Ixvera.Proglibs.Ipc2;
 
 namespace Ixvera.IFace.Aai
