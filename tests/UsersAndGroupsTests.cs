@@ -16,8 +16,6 @@ namespace Security.Tests
 			return new LocalUser { Name = id.Name, CustomName = id.CustomName, Password = password, FullName = "Full " + id.CustomName, Enabled = true };
 		}
 
-		static object[] Only(object recorder, string name) { return Recorder.Args(recorder, name); }
-
 		[Fact]
 		public void LocalUsersAndGroupsAreEditedAndEachChangeIsNotified()
 		{
@@ -117,7 +115,7 @@ namespace Security.Tests
 				var external = Recorder.Of<IExternalUserReplyHandler>();
 				server.LogInExternalUserAtMachine(new Userlogin.LoggedInUser { UserPrincipalName = "bob@corp", Privileges = new List<Userlogin.Privilege> { Userlogin.Privilege.ManageJobs } }, external);
 				var bob = new Userlogin.LoggedInUser { SessionId = 101, UserPrincipalName = "bob@corp", Privileges = new List<Userlogin.Privilege> { Userlogin.Privilege.ManageJobs } };
-				Assert.Equal(bob, Only(external, "Done")[0]);
+				Assert.Equal(bob, Recorder.Args(external, "Done")[0]);
 
 				server.ReportActivityAtMachine(100);
 				server.ReportActivityAtMachine(101);
@@ -139,8 +137,8 @@ namespace Security.Tests
 				server.AuthenticateUserNotAtMachine(Admin, "pc7", "Secret123", privileges, remoteLogins);
 				server.AuthenticateUserNotAtMachine(Anna, "pc7", "Secret123", privileges, remoteLogins);
 				var adminAtPc = new Userlogin.LoggedInUser { SessionId = 200, UserPrincipalName = "Administrator@pc7", Privileges = privileges };
-				Assert.Equal(new object[] { adminAtPc, new List<UserMessage> { UserMessage.DefaultPassword } }, Only(remoteLogins, "Succeeded"));
-				Assert.Equal(AuthenticationFailureReason.InvalidCredentials, Only(remoteLogins, "Failed")[0]);
+				Assert.Equal(new object[] { adminAtPc, new List<UserMessage> { UserMessage.DefaultPassword } }, Recorder.Args(remoteLogins, "Succeeded"));
+				Assert.Equal(AuthenticationFailureReason.InvalidCredentials, Recorder.Args(remoteLogins, "Failed")[0]);
 
 				Assert.Equal(new AuthenticateUserNotAtMachineResult { Succeeded = true, SessionId = 200, Info = adminAtPc, Messages = new List<UserMessage> { UserMessage.DefaultPassword } },
 					server.AuthenticateUserNotAtMachineSync(Admin, "pc7", "Secret123", privileges));
@@ -273,7 +271,7 @@ namespace Security.Tests
 					new TestNfcCardResult { DomainName = "printer.local", DomainAuthenticationResult = DomainOperationResult.Success, RetrievedUserPrincipalName = "card-04:A2:19@printer.local",
 						RetrievedDisplayName = "Card 04:A2:19", RetrievedNofGroupsUserIsMemberOf = 3, FirstGroupUserIsMemberOf = "Operators" },
 					new TestNfcCardResult { DomainName = "other.local", DomainAuthenticationResult = DomainOperationResult.NoMatchingObjectsFound }
-				}, Only(nfcCards, "Done")[0]);
+				}, Recorder.Args(nfcCards, "Done")[0]);
 
 				var pinCodes = Recorder.Of<ITestNfcCardPinCodeReplyHandler>();
 				server.TestNfcCardPinCode(Anna, "1234", pinCodes);
@@ -301,21 +299,21 @@ namespace Security.Tests
 				var full = new LocalUser { Id = 0, Name = Userlogin.UserName.Custom, CustomName = "", Password = "pw", SamId = "" };
 				server.AddLocalUser(new LocalUser { Name = Userlogin.UserName.Operator }, Recorder.Of<IEditUserReplyHandler>());
 				server.UpdateLocalUser(full, Recorder.Of<IEditUserReplyHandler>());
-				var received = (LocalUser)Only(service.UsersAndGroupsServer, "AddLocalUser")[0];
+				var received = (LocalUser)Recorder.Args(service.UsersAndGroupsServer, "AddLocalUser")[0];
 				Assert.False(received.HasId || received.HasCustomName || received.HasSamId);
-				Assert.Equal(full, Only(service.UsersAndGroupsServer, "UpdateLocalUser")[0]);
+				Assert.Equal(full, Recorder.Args(service.UsersAndGroupsServer, "UpdateLocalUser")[0]);
 
 				var fullGroup = new Group { Id = 0, Name = GroupName.Custom, CustomName = "", FullyQualifiedDomainName = "", DistinguishedName = "" };
 				server.AddGroup(new Group { Name = GroupName.Service }, Recorder.Of<IEditGroupReplyHandler>());
 				server.UpdateGroup(fullGroup, Recorder.Of<IEditGroupReplyHandler>());
-				var group = (Group)Only(service.UsersAndGroupsServer, "AddGroup")[0];
+				var group = (Group)Recorder.Args(service.UsersAndGroupsServer, "AddGroup")[0];
 				Assert.False(group.HasId || group.HasCustomName || group.HasFullyQualifiedDomainName || group.HasDistinguishedName);
 				Assert.Empty(group.Privileges);
-				Assert.Equal(fullGroup, Only(service.UsersAndGroupsServer, "UpdateGroup")[0]);
+				Assert.Equal(fullGroup, Recorder.Args(service.UsersAndGroupsServer, "UpdateGroup")[0]);
 
 				var smartCards = Recorder.Of<ITestSmartCardReplyHandler>();
 				server.TestSmartCard("u", "h", "s", false, false, 0, "", smartCards);
-				var result = (TestSmartCardResult)Only(smartCards, "Done")[0];
+				var result = (TestSmartCardResult)Recorder.Args(smartCards, "Done")[0];
 				Assert.Equal(bare, result);
 				Assert.False(result.HasPrivilegeSource || result.HasPinFailReason || result.HasLocalGroupId || result.HasDomainName);
 			}
