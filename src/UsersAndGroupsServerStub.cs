@@ -79,6 +79,9 @@ namespace Ixvera.IFace.Aai
                 case FunctionID.USERSANDGROUPSSERVER_GET_PASSWORD_RESET_TOKEN:
                     shouldLog = false;
                     break;
+                case FunctionID.USERSANDGROUPSSERVER_IS_PASSWORD_RESET_TOKEN_VALID:
+                    shouldLog = false;
+                    break;
                 case FunctionID.USERSANDGROUPSSERVER_RESET_PASSWORD:
                     shouldLog = false;
                     break;

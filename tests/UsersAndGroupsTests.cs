@@ -341,6 +341,7 @@ namespace Security.Tests
 					server.LogInUserAtMachine(Anna, "pw", new List<Userlogin.Privilege>(), Recorder.Of<IAuthenticationReplyHandler>());
 					server.ChangePassword(Anna, "pw", "newer", Recorder.Of<IChangePasswordReplyHandler>());
 					server.CreateNonce(Anna);
+					server.IsPasswordResetTokenValid(Anna, server.GetPasswordResetToken(Anna));
 				}
 			}
 			finally
@@ -354,6 +355,7 @@ namespace Security.Tests
 			Assert.False(trace.Traced(FunctionID.USERSANDGROUPSSERVER_UPDATE_LOCAL_USER));
 			Assert.False(trace.Traced(FunctionID.USERSANDGROUPSSERVER_LOG_IN_USER_AT_MACHINE));
 			Assert.False(trace.Traced(FunctionID.USERSANDGROUPSSERVER_CHANGE_PASSWORD));
+			Assert.False(trace.Traced(FunctionID.USERSANDGROUPSSERVER_IS_PASSWORD_RESET_TOKEN_VALID));
 			Assert.False(trace.Traced(FunctionID.USERSANDGROUPSNOTIFICATIONS_LOCAL_USER_CHANGED));
 		}
 	}
