@@ -59,19 +59,29 @@ namespace Ixvera.IFace.Aai
     }
 
     /// <summary>
-    /// Hashes the list references, not their contents, so two instances that compare equal with ==
-    /// can still give different hash codes.
+    /// Hashes the strings in the lists, so two instances that compare equal with == give the same
+    /// hash code.
     /// </summary>
     public override int GetHashCode()
     {
       int hashCode = 0;
       if ( SubKeys != null )
       {
-        hashCode ^= SubKeys.GetHashCode();
+        foreach ( string subKey in SubKeys )
+        {
+          if ( subKey != null ) hashCode ^= subKey.GetHashCode();
+        }
       }
       if ( Values != null )
       {
-        hashCode ^= Values.GetHashCode();
+        foreach ( System.Collections.Generic.List<string> valueList in Values )
+        {
+          if ( valueList == null ) continue;
+          foreach ( string value in valueList )
+          {
+            if ( value != null ) hashCode ^= value.GetHashCode();
+          }
+        }
       }
       return hashCode;
     }

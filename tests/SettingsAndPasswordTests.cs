@@ -38,6 +38,7 @@ namespace Security.Tests
 				PossibleValues values = settings.GetPossibleValues("Print");
 				Assert.Equal(new[] { "Print.Mode", "Print.Level" }, values.SubKeys);
 				Assert.Equal(new[] { new List<string> { "On", "Off" }, new List<string>() }, values.Values);
+				Assert.Contains(new PossibleValues(values), new HashSet<PossibleValues> { values });
 			}
 		}
 
