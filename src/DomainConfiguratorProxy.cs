@@ -90,9 +90,9 @@ namespace Ixvera.IFace.Aai
                 
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                // Method id 134 is the stub's reference-release call; the server reads the count
+                // This method id is the stub's reference-release call; the server reads the count
                 // that follows as the amount to subtract.
-                IntMarshaller.Encode(data.Writer, 134, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR__REMOVE_REF, mConnectionHandler); // Method Id
                 IntMarshaller.Encode(data.Writer, mReferenceCount, mConnectionHandler);
                 
                 ByteStream reply = mConnectionHandler.Send(data, true);
@@ -131,7 +131,7 @@ namespace Ixvera.IFace.Aai
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
                 // The fields after the method id must follow the parameter order the server stub
                 // decodes, or every later field is misread.
-                IntMarshaller.Encode(data.Writer, 135, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_SUBSCRIBE, mConnectionHandler); // Method Id
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, clientName, mConnectionHandler);
                 DomainNotificationsMarshaller.Encode(data.Writer, observer, mConnectionHandler, mBrokers);
                 
@@ -159,7 +159,7 @@ namespace Ixvera.IFace.Aai
             
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(data.Writer, 136, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_UNSUBSCRIBE, mConnectionHandler); // Method Id
                 DomainNotificationsMarshaller.Encode(data.Writer, observer, mConnectionHandler, mBrokers);
                 
                 ByteStream reply = mConnectionHandler.Send(data, true);
@@ -184,7 +184,7 @@ namespace Ixvera.IFace.Aai
             
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(data.Writer, 137, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_GET_DOMAIN_CONTROLLERS, mConnectionHandler); // Method Id
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, fullyQualifiedDomainName, mConnectionHandler);
                 GetDomainControllersReplyHandlerMarshaller.Encode(data.Writer, replyHandler, mConnectionHandler, mBrokers);
                 
@@ -208,7 +208,7 @@ namespace Ixvera.IFace.Aai
             
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(data.Writer, 138, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_ADD_DOMAIN, mConnectionHandler); // Method Id
                 DomainMarshaller.Encode(data.Writer, domainToAdd, mConnectionHandler, mBrokers);
                 EditDomainReplyHandlerMarshaller.Encode(data.Writer, replyHandler, mConnectionHandler, mBrokers);
                 
@@ -237,7 +237,7 @@ namespace Ixvera.IFace.Aai
             
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(data.Writer, 139, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_UPDATE_DOMAIN, mConnectionHandler); // Method Id
                 Ixvera.Proglibs.Ipc2.IntMarshaller.Encode(data.Writer, id, mConnectionHandler);
                 DomainMarshaller.Encode(data.Writer, domainToUpdate, mConnectionHandler, mBrokers);
                 EditDomainReplyHandlerMarshaller.Encode(data.Writer, replyHandler, mConnectionHandler, mBrokers);
@@ -264,7 +264,7 @@ namespace Ixvera.IFace.Aai
             
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(data.Writer, 140, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_DELETE_DOMAINS, mConnectionHandler); // Method Id
                 IntegerListMarshaller.Encode(data.Writer, ids, mConnectionHandler, mBrokers);
                 ReplyHandlerMarshaller.Encode(data.Writer, replyHandler, mConnectionHandler, mBrokers);
                 
@@ -294,7 +294,7 @@ namespace Ixvera.IFace.Aai
             
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(data.Writer, 141, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_TEST_DOMAIN, mConnectionHandler); // Method Id
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, username, mConnectionHandler);
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, plainTextPassword, mConnectionHandler);
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, userId, mConnectionHandler);
@@ -327,7 +327,7 @@ namespace Ixvera.IFace.Aai
             
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(data.Writer, 142, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_AUTHENTICATE_USER, mConnectionHandler); // Method Id
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, username, mConnectionHandler);
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, plainTextPassword, mConnectionHandler);
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, domainName, mConnectionHandler);
@@ -356,7 +356,7 @@ namespace Ixvera.IFace.Aai
             
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(data.Writer, 143, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_GET_EMAIL_ADDRESS_WITHOUT_LOGGED_IN_OPERATOR, mConnectionHandler); // Method Id
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, filter, mConnectionHandler);
                 GetEmailAddressesReplyHandlerMarshaller.Encode(data.Writer, replyHandler, mConnectionHandler, mBrokers);
                 
@@ -386,7 +386,7 @@ namespace Ixvera.IFace.Aai
             
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(data.Writer, 144, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_GET_EMAIL_ADDRESS_WITH_LOGGED_IN_OPERATOR, mConnectionHandler); // Method Id
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, authenticationUserPrincipalName, mConnectionHandler);
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, plainTextPassword, mConnectionHandler);
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, filter, mConnectionHandler);
@@ -418,7 +418,7 @@ namespace Ixvera.IFace.Aai
             
                 IntMarshaller.Encode(data.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(data.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(data.Writer, 145, mConnectionHandler); // Method Id
+                IntMarshaller.Encode(data.Writer, (int)FunctionID.DOMAINCONFIGURATOR_GET_DOMAIN_GROUPS, mConnectionHandler); // Method Id
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, domainName, mConnectionHandler);
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, authenticationUserPrincipalName, mConnectionHandler);
                 Ixvera.Proglibs.Ipc2.StringMarshaller.Encode(data.Writer, plainTextPassword, mConnectionHandler);

@@ -464,7 +464,7 @@ public class AAServiceConnector : Ixvera.Proglibs.Ipc2.Connector
 		// handshake, in this order.
 		IntMarshaller.Encode(toSend.Writer, 0, ch);
 		ByteMarshaller.Encode(toSend.Writer, (byte)0, ch);
-		IntMarshaller.Encode(toSend.Writer, 0, ch);
+		IntMarshaller.Encode(toSend.Writer, (int)FunctionID.AASERVICE__CONNECT, ch);
 		ByteStream rcved = ch.Send(toSend, /*expectReply=*/true);
 		// The reply carries the service reference first and the server version string second, so
 		// the decode order here must follow the order the server writes them.

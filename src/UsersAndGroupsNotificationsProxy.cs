@@ -36,7 +36,7 @@ namespace Ixvera.IFace.Aai {
         ByteStream s = mConnectionHandler.Allocate(13);
         IntMarshaller.Encode(s.Writer, StubId, mConnectionHandler);
         ByteMarshaller.Encode(s.Writer, mModuleId, mConnectionHandler);
-        IntMarshaller.Encode(s.Writer, 95, mConnectionHandler);
+        IntMarshaller.Encode(s.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS__REMOVE_REF, mConnectionHandler);
         IntMarshaller.Encode(s.Writer, mReferenceCount, mConnectionHandler);
         ByteStream r = mConnectionHandler.Send(s, true);
         mConnectionHandler.Free(r);
@@ -55,7 +55,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 96, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_LOCAL_USERS_ADDED, mConnectionHandler);
       LocalUserListMarshaller.Encode(msg.Writer, addedUsers, mConnectionHandler, mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, false);
       mConnectionHandler.Free(answer);
@@ -67,7 +67,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 97, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_LOCAL_USER_CHANGED, mConnectionHandler);
       LocalUserMarshaller.Encode(msg.Writer, newUserWithSameId, mConnectionHandler, mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, false);
       mConnectionHandler.Free(answer);
@@ -79,7 +79,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 98, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_LOCAL_USERS_REMOVED, mConnectionHandler);
       IdListMarshaller.Encode(msg.Writer, userIds, mConnectionHandler, mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -93,7 +93,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 99, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_CARD_STATUS_CHANGED, mConnectionHandler);
       CardStatusMarshaller.Encode(msg.Writer, status, mConnectionHandler);
       StringMarshaller.Encode(msg.Writer, readerId, mConnectionHandler);
       CardUserListMarshaller.Encode(msg.Writer, currentUsersOnCards, mConnectionHandler, mBrokers);
@@ -108,7 +108,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 100, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_USER_GROUP_MEMBERSHIP_CHANGED, mConnectionHandler);
       IntMarshaller.Encode(msg.Writer, userId, mConnectionHandler);
       IdListMarshaller.Encode(msg.Writer, memberOfGroups, mConnectionHandler, mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, true);
@@ -121,7 +121,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 101, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_GROUPS_ADDED, mConnectionHandler);
       GroupListMarshaller.Encode(msg.Writer, addedGroups, mConnectionHandler, mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -133,7 +133,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 102, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_GROUP_CHANGED, mConnectionHandler);
       GroupMarshaller.Encode(msg.Writer, newGroupWithSameId, mConnectionHandler, mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -145,7 +145,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 103, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_GROUPS_REMOVED, mConnectionHandler);
       IdListMarshaller.Encode(msg.Writer, groupIds, mConnectionHandler, mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -157,7 +157,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 104, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_USER_AT_MACHINE_LOGGED_IN, mConnectionHandler);
       Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(msg.Writer, user, mConnectionHandler, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -169,7 +169,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 105, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_USER_AT_MACHINE_LOGGED_OUT, mConnectionHandler);
       Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(msg.Writer, user, mConnectionHandler, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -181,7 +181,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 106, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_AUTHENTICATION_MODE_CHANGED, mConnectionHandler);
       AuthenticationModeMarshaller.Encode(msg.Writer, mode, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -193,7 +193,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 107, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_USER_SESSION_TIMER_EXPIRATION_CHANGED, mConnectionHandler);
       BoolMarshaller.Encode(msg.Writer, enabled, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -205,7 +205,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 108, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_USER_SESSION_TIMEOUT_CHANGED, mConnectionHandler);
       IntMarshaller.Encode(msg.Writer, timeout, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -217,7 +217,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 109, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_DISABLE_USER_AFTER_TOO_MANY_FAILED_PASSWORD_ATTEMPTS_CHANGED, mConnectionHandler);
       BoolMarshaller.Encode(msg.Writer, enabled, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -229,7 +229,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 110, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_MAX_NOF_FAILED_PASSWORD_ATTEMPTS_CHANGED, mConnectionHandler);
       IntMarshaller.Encode(msg.Writer, max, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -241,7 +241,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 111, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_REQUIRE_FULLY_QUALIFIED_JOB_OWNER_CHANGED, mConnectionHandler);
       BoolMarshaller.Encode(msg.Writer, requireFullyQualifiedJobOwner, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -253,7 +253,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 112, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_CHECK_PASSWORD_COMPLEXITY_CHANGED, mConnectionHandler);
       BoolMarshaller.Encode(msg.Writer, enabled, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -265,7 +265,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 113, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_PASSWORD_MIN_LENGTH_CHANGED, mConnectionHandler);
       IntMarshaller.Encode(msg.Writer, minLength, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -277,7 +277,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 114, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_PASSWORD_REQUIRE_MIXED_CHANGED, mConnectionHandler);
       BoolMarshaller.Encode(msg.Writer, required, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -289,7 +289,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 115, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_PASSWORD_MIN_DIGITS_CHANGED, mConnectionHandler);
       IntMarshaller.Encode(msg.Writer, minDigits, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -301,7 +301,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 116, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_PASSWORD_MIN_SPECIAL_CHANGED, mConnectionHandler);
       IntMarshaller.Encode(msg.Writer, minSpecial, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -313,7 +313,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 117, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_PASSWORD_WARN_AGE_DAYS_CHANGED, mConnectionHandler);
       IntMarshaller.Encode(msg.Writer, warnAgeDays, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -326,7 +326,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 118, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_GROUP_FOR_SMART_CARD_USERS_FROM_UNKNOWN_DOMAIN_CHANGED, mConnectionHandler);
       BoolMarshaller.Encode(msg.Writer, enabled, mConnectionHandler);
       IntMarshaller.Encode(msg.Writer, groupId, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
@@ -339,7 +339,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 119, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_ENABLE_SMART_CARD_PIN_CODE_CHANGED, mConnectionHandler);
       BoolMarshaller.Encode(msg.Writer, enabled, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
@@ -351,7 +351,7 @@ namespace Ixvera.IFace.Aai {
       ByteStream msg = mConnectionHandler.Allocate(size);
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
-      IntMarshaller.Encode(msg.Writer, 120, mConnectionHandler);
+      IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_ENABLE_NFC_CARD_PIN_CODE_CHANGED, mConnectionHandler);
       BoolMarshaller.Encode(msg.Writer, enabled, mConnectionHandler);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);

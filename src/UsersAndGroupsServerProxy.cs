@@ -74,7 +74,7 @@ namespace Ixvera.IFace.Aai
                 ByteStream buffer = mConnectionHandler.Allocate(13);
                 IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
                 ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(buffer.Writer, 41, mConnectionHandler);
+                IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER__REMOVE_REF, mConnectionHandler);
                 // The server subtracts this whole count at once. That is why calls to
                 // IncreaseReferenceCount are only summed up here and never sent one by one.
                 IntMarshaller.Encode(buffer.Writer, mReferenceCount, mConnectionHandler);
@@ -117,7 +117,7 @@ namespace Ixvera.IFace.Aai
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
             // The method number selects the operation on the server. Changing it sends the request
             // to a different operation.
-            IntMarshaller.Encode(buffer.Writer, 42, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SUBSCRIBE, mConnectionHandler);
             UsersAndGroupsNotificationsMarshaller.Encode(buffer.Writer, observer, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -141,7 +141,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 43, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_UNSUBSCRIBE, mConnectionHandler);
             UsersAndGroupsNotificationsMarshaller.Encode(buffer.Writer, observer, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -163,7 +163,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 44, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_ADD_LOCAL_USER, mConnectionHandler);
             // Arguments are encoded in the order of the method's parameters. The server decodes
             // them in that same order.
             LocalUserMarshaller.Encode(buffer.Writer, userToAdd, mConnectionHandler, mBrokers);
@@ -190,7 +190,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 45, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_REMOVE_LOCAL_USERS, mConnectionHandler);
             IdListMarshaller.Encode(buffer.Writer, userIds, mConnectionHandler, mBrokers);
             ReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, true);
@@ -213,7 +213,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 46, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_UPDATE_LOCAL_USER, mConnectionHandler);
             LocalUserMarshaller.Encode(buffer.Writer, userToUpdate, mConnectionHandler, mBrokers);
             EditUserReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, false);
@@ -237,7 +237,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 47, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_LOCAL_USER_GROUP_MEMBERSHIP, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, userId, mConnectionHandler);
             IdListMarshaller.Encode(buffer.Writer, memberOfGroups, mConnectionHandler, mBrokers);
             EditGroupMembershipReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
@@ -262,7 +262,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 48, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_GROUP_MEMBERS, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, groupId, mConnectionHandler);
             IdListMarshaller.Encode(buffer.Writer, usersInGroup, mConnectionHandler, mBrokers);
             EditGroupMembershipReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
@@ -285,7 +285,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 49, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_ADD_GROUP, mConnectionHandler);
             GroupMarshaller.Encode(buffer.Writer, groupToAdd, mConnectionHandler, mBrokers);
             EditGroupReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, true);
@@ -307,7 +307,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 50, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_REMOVE_GROUPS, mConnectionHandler);
             IdListMarshaller.Encode(buffer.Writer, groupIds, mConnectionHandler, mBrokers);
             ReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, true);
@@ -330,7 +330,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 51, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_UPDATE_GROUP, mConnectionHandler);
             GroupMarshaller.Encode(buffer.Writer, groupToUpdate, mConnectionHandler, mBrokers);
             EditGroupReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, true);
@@ -355,7 +355,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 52, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_LOG_IN_USER_AT_MACHINE, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             StringMarshaller.Encode(buffer.Writer, plainTextPassword, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.PrivilegeListMarshaller.Encode(buffer.Writer, minimalPrivileges, mConnectionHandler, mBrokers);
@@ -380,7 +380,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 53, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_LOG_IN_EXTERNAL_USER_AT_MACHINE, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             ExternalUserReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, true);
@@ -402,7 +402,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 54, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_LOG_OUT_USER_AT_MACHINE, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, sessionId, mConnectionHandler);
             ReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, true);
@@ -423,7 +423,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 55, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_REPORT_ACTIVITY_AT_MACHINE, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, sessionId, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -442,7 +442,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 56, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_CREATE_NONCE, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, true);
             // A method with a return value cannot go on without a reply. A lost connection
@@ -473,7 +473,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 57, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_AUTHENTICATE_USER_NOT_AT_MACHINE, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             StringMarshaller.Encode(buffer.Writer, hostname, mConnectionHandler);
             StringMarshaller.Encode(buffer.Writer, plainTextPassword, mConnectionHandler);
@@ -501,7 +501,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 58, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_AUTHENTICATE_USER_NOT_AT_MACHINE_SYNC, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             StringMarshaller.Encode(buffer.Writer, hostname, mConnectionHandler);
             StringMarshaller.Encode(buffer.Writer, plainTextPassword, mConnectionHandler);
@@ -527,7 +527,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 59, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_IS_ANY_USER_ALLOWED_TO_ACCESS_JOB, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UsersAndGroupsServer.IsAnyUserAllowedToAccessJob' has a return value or out params!");
             bool __result = BoolMarshaller.Decode(reply.Reader, mConnectionHandler);
@@ -550,7 +550,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 60, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_IS_USER_ALLOWED_TO_ACCESS_JOB, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             StringMarshaller.Encode(buffer.Writer, jobOwnerUserName, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
@@ -577,7 +577,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 61, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_CHANGE_PASSWORD, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             StringMarshaller.Encode(buffer.Writer, plainTextCurrentPassword, mConnectionHandler);
             StringMarshaller.Encode(buffer.Writer, plainTextNewPassword, mConnectionHandler);
@@ -600,7 +600,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 62, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_GET_PASSWORD_RESET_TOKEN, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, false);
             Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UsersAndGroupsServer.GetPasswordResetToken' has a return value or out params!");
@@ -623,7 +623,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 63, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_IS_PASSWORD_RESET_TOKEN_VALID, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             StringMarshaller.Encode(buffer.Writer, checkedToken, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
@@ -649,7 +649,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 64, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_RESET_PASSWORD, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             StringMarshaller.Encode(buffer.Writer, plainTextNewPassword, mConnectionHandler);
             ChangePasswordReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
@@ -672,7 +672,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 65, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_CHECK_PASSWORD_COMPLEXITY, mConnectionHandler);
             StringMarshaller.Encode(buffer.Writer, plainTextPassword, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, false);
             Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UsersAndGroupsServer.CheckPasswordComplexity' has a return value or out params!");
@@ -694,7 +694,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 66, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_GET_USER_PRINCIPAL_NAME, mConnectionHandler);
             LocalUserMarshaller.Encode(buffer.Writer, user, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, true);
             Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UsersAndGroupsServer.GetUserPrincipalName' has a return value or out params!");
@@ -716,7 +716,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 67, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_VALIDATE_NETWORK_USERNAME, mConnectionHandler);
             StringMarshaller.Encode(buffer.Writer, userName, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UsersAndGroupsServer.ValidateNetworkUsername' has a return value or out params!");
@@ -739,7 +739,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 68, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_AUTHENTICATION_MODE, mConnectionHandler);
             AuthenticationModeMarshaller.Encode(buffer.Writer, mode, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -755,7 +755,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 69, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_USER_SESSION_TIMER_EXPIRATION_ENABLED, mConnectionHandler);
             BoolMarshaller.Encode(buffer.Writer, enabled, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -771,7 +771,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 70, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_USER_SESSION_TIMEOUT, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, timeout, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -787,7 +787,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 71, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_DISABLE_USER_AFTER_TOO_MANY_FAILED_PASSWORD_ATTEMPTS, mConnectionHandler);
             BoolMarshaller.Encode(buffer.Writer, enabled, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -807,7 +807,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 72, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_MAX_NOF_FAILED_PASSWORD_ATTEMPTS, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, timeout, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -823,7 +823,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 73, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_REQUIRE_FULLY_QUALIFIED_JOB_OWNER, mConnectionHandler);
             BoolMarshaller.Encode(buffer.Writer, requireFullyQualifiedJobOwner, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -839,7 +839,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 74, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_CHECK_PASSWORD_COMPLEXITY_ENABLED, mConnectionHandler);
             BoolMarshaller.Encode(buffer.Writer, enabled, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -855,7 +855,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 75, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_PASSWORD_MIN_LENGTH, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, minLength, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -871,7 +871,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 76, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_PASSWORD_REQUIRE_MIXED, mConnectionHandler);
             BoolMarshaller.Encode(buffer.Writer, required, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -887,7 +887,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 77, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_PASSWORD_MIN_DIGITS, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, minDigits, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -903,7 +903,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 78, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_PASSWORD_MIN_SPECIAL, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, minSpecial, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -919,7 +919,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 79, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_PASSWORD_WARN_AGE_DAYS, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, warnAgeDays, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -940,7 +940,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 80, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_GROUP_FOR_SMART_CARD_USERS_FROM_UNKNOWN_DOMAIN, mConnectionHandler);
             BoolMarshaller.Encode(buffer.Writer, enabled, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, groupId, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
@@ -957,7 +957,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 81, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_ENABLE_SMART_CARD_PIN_CODE, mConnectionHandler);
             BoolMarshaller.Encode(buffer.Writer, enabled, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -984,7 +984,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 82, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_TEST_SMART_CARD, mConnectionHandler);
             StringMarshaller.Encode(buffer.Writer, userPrincipalName, mConnectionHandler);
             StringMarshaller.Encode(buffer.Writer, certificateHash, mConnectionHandler);
             StringMarshaller.Encode(buffer.Writer, certificateSubject, mConnectionHandler);
@@ -1008,7 +1008,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 83, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_ENABLE_NFC_CARD_PIN_CODE, mConnectionHandler);
             BoolMarshaller.Encode(buffer.Writer, enabled, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
@@ -1028,7 +1028,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 84, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_TEST_NFC_CARD, mConnectionHandler);
             StringMarshaller.Encode(buffer.Writer, formattedUid, mConnectionHandler);
             TestNfcCardReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
             var reply = mConnectionHandler.Send(buffer, false);
@@ -1052,7 +1052,7 @@ namespace Ixvera.IFace.Aai
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, 85, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_TEST_NFC_CARD_PIN_CODE, mConnectionHandler);
             global::Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Encode(buffer.Writer, userId, mConnectionHandler, mBrokers);
             StringMarshaller.Encode(buffer.Writer, plainTextPinCode, mConnectionHandler);
             TestNfcCardPinCodeReplyHandlerMarshaller.Encode(buffer.Writer, replyHandler, mConnectionHandler, mBrokers);
