@@ -577,10 +577,7 @@ namespace Ixvera.IFace.Aai {
         void SetUserSessionTimerExpirationEnabled(bool enabled );
         void SetUserSessionTimeout(int timeout );
         void SetDisableUserAfterTooManyFailedPasswordAttempts(bool enabled );
-        /// <summary>
-        /// The parameter is a count of attempts, not a time, although it is named timeout.
-        /// </summary>
-        void SetMaxNofFailedPasswordAttempts(int timeout );
+        void SetMaxNofFailedPasswordAttempts(int max );
         void SetRequireFullyQualifiedJobOwner(bool requireFullyQualifiedJobOwner );
         void SetCheckPasswordComplexityEnabled(bool enabled );
         void SetPasswordMinLength(int minLength );

@@ -795,20 +795,16 @@ namespace Ixvera.IFace.Aai
             GC.KeepAlive(this);
         }
 
-        /// <summary>
-        /// The parameter is named timeout, but it is sent as the value for method 72. The server
-        /// decides how the int is read.
-        /// </summary>
-        public void SetMaxNofFailedPasswordAttempts(int timeout)
+        public void SetMaxNofFailedPasswordAttempts(int max)
         {
             int bufferLength = 9;
-            bufferLength += IntMarshaller.SizeOf(timeout);
+            bufferLength += IntMarshaller.SizeOf(max);
 
             ByteStream buffer = mConnectionHandler.Allocate(bufferLength);
             IntMarshaller.Encode(buffer.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(buffer.Writer, mModuleId, mConnectionHandler);
             IntMarshaller.Encode(buffer.Writer, (int)FunctionID.USERSANDGROUPSSERVER_SET_MAX_NOF_FAILED_PASSWORD_ATTEMPTS, mConnectionHandler);
-            IntMarshaller.Encode(buffer.Writer, timeout, mConnectionHandler);
+            IntMarshaller.Encode(buffer.Writer, max, mConnectionHandler);
             var reply = mConnectionHandler.Send(buffer, true);
             mConnectionHandler.Free(reply);
 

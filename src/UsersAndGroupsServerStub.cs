@@ -209,12 +209,12 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_SET_LOCAL_USER_GROUP_MEMBERSHIP:
             {
-                var useridHandle = IntMarshaller.Decode(data.Reader, ch);
-                var groupididsHandle = IdListMarshaller.Decode(data.Reader, ch, mBrokers);
+                var userIdHandle = IntMarshaller.Decode(data.Reader, ch);
+                var groupIdsHandle = IdListMarshaller.Decode(data.Reader, ch, mBrokers);
                 var replyHandlerHandle = EditGroupMembershipReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
-                Instance.SetLocalUserGroupMembership(useridHandle, groupididsHandle, replyHandlerHandle);
+                Instance.SetLocalUserGroupMembership(userIdHandle, groupIdsHandle, replyHandlerHandle);
 
                 int size = 0;
                 toSend = ch.Allocate(size);
@@ -223,12 +223,12 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_SET_GROUP_MEMBERS:
             {
-                var groupidHandle = IntMarshaller.Decode(data.Reader, ch);
-                var useridsHandle = IdListMarshaller.Decode(data.Reader, ch, mBrokers);
+                var groupIdHandle = IntMarshaller.Decode(data.Reader, ch);
+                var userIdsHandle = IdListMarshaller.Decode(data.Reader, ch, mBrokers);
                 var replyHandlerHandle = EditGroupMembershipReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
-                Instance.SetGroupMembers(groupidHandle, useridsHandle, replyHandlerHandle);
+                Instance.SetGroupMembers(groupIdHandle, userIdsHandle, replyHandlerHandle);
 
                 int size = 0;
                 toSend = ch.Allocate(size);
@@ -280,12 +280,12 @@ namespace Ixvera.IFace.Aai
                 // cast to its broker interface. The cast throws if mBrokers does not also
                 // implement that interface.
                 var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
-                var macaddressHandle = StringMarshaller.Decode(data.Reader, ch);
+                var plainTextPasswordHandle = StringMarshaller.Decode(data.Reader, ch);
                 var privilegesHandle = Ixvera.IFace.Userlogin.PrivilegeListMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
                 var replyHandlerHandle = AuthenticationReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
-                Instance.LogInUserAtMachine(userLoginIdHandle, macaddressHandle, privilegesHandle, replyHandlerHandle);
+                Instance.LogInUserAtMachine(userLoginIdHandle, plainTextPasswordHandle, privilegesHandle, replyHandlerHandle);
 
                 int size = 0;
                 toSend = ch.Allocate(size);
@@ -307,11 +307,11 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_LOG_OUT_USER_AT_MACHINE:
             {
-                var userIdHandle = IntMarshaller.Decode(data.Reader, ch);
+                var sessionIdHandle = IntMarshaller.Decode(data.Reader, ch);
                 var replyHandlerHandle = ReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
-                Instance.LogOutUserAtMachine(userIdHandle, replyHandlerHandle);
+                Instance.LogOutUserAtMachine(sessionIdHandle, replyHandlerHandle);
 
                 int size = 0;
                 toSend = ch.Allocate(size);
@@ -320,10 +320,10 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_REPORT_ACTIVITY_AT_MACHINE:
             {
-                var userIdHandle = IntMarshaller.Decode(data.Reader, ch);
+                var sessionIdHandle = IntMarshaller.Decode(data.Reader, ch);
                 ch.Free(data);
 
-                Instance.ReportActivityAtMachine(userIdHandle);
+                Instance.ReportActivityAtMachine(sessionIdHandle);
 
                 int size = 0;
                 toSend = ch.Allocate(size);
@@ -349,13 +349,13 @@ namespace Ixvera.IFace.Aai
                 case FunctionID.USERSANDGROUPSSERVER_AUTHENTICATE_USER_NOT_AT_MACHINE:
             {
                 var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
-                var nonceHandle = StringMarshaller.Decode(data.Reader, ch);
-                var hashedNonceHandle = StringMarshaller.Decode(data.Reader, ch);
+                var hostnameHandle = StringMarshaller.Decode(data.Reader, ch);
+                var plainTextPasswordHandle = StringMarshaller.Decode(data.Reader, ch);
                 var privilegesHandle = Ixvera.IFace.Userlogin.PrivilegeListMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
                 var replyHandlerHandle = AuthenticationReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
-                Instance.AuthenticateUserNotAtMachine(userLoginIdHandle, nonceHandle, hashedNonceHandle, privilegesHandle, replyHandlerHandle);
+                Instance.AuthenticateUserNotAtMachine(userLoginIdHandle, hostnameHandle, plainTextPasswordHandle, privilegesHandle, replyHandlerHandle);
 
                 int size = 0;
                 toSend = ch.Allocate(size);
@@ -365,19 +365,19 @@ namespace Ixvera.IFace.Aai
                 case FunctionID.USERSANDGROUPSSERVER_AUTHENTICATE_USER_NOT_AT_MACHINE_SYNC:
             {
                 var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
-                var nonceHandle = StringMarshaller.Decode(data.Reader, ch);
-                var hashedNonceHandle = StringMarshaller.Decode(data.Reader, ch);
+                var hostnameHandle = StringMarshaller.Decode(data.Reader, ch);
+                var plainTextPasswordHandle = StringMarshaller.Decode(data.Reader, ch);
                 var privilegesHandle = Ixvera.IFace.Userlogin.PrivilegeListMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
                 ch.Free(data);
 
                 // This is the synchronous counterpart of the case above. It takes no reply handler
                 // and encodes the result directly into the reply.
-                var aAuthenticateUserNotAtMachineReturn = Instance.AuthenticateUserNotAtMachineSync(userLoginIdHandle, nonceHandle, hashedNonceHandle, privilegesHandle);
+                var authenticateUserNotAtMachineReturn = Instance.AuthenticateUserNotAtMachineSync(userLoginIdHandle, hostnameHandle, plainTextPasswordHandle, privilegesHandle);
 
                 var size = 0;
-                size += AuthenticateUserNotAtMachineResultMarshaller.SizeOf(aAuthenticateUserNotAtMachineReturn);
+                size += AuthenticateUserNotAtMachineResultMarshaller.SizeOf(authenticateUserNotAtMachineReturn);
                 toSend = ch.Allocate(size);
-                AuthenticateUserNotAtMachineResultMarshaller.Encode(toSend.Writer, aAuthenticateUserNotAtMachineReturn, ch, mBrokers);
+                AuthenticateUserNotAtMachineResultMarshaller.Encode(toSend.Writer, authenticateUserNotAtMachineReturn, ch, mBrokers);
                 break;
             }
 
@@ -428,11 +428,11 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_GET_PASSWORD_RESET_TOKEN:
             {
-                var useridHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
                 ch.Free(data);
 
                 // The reset token travels back in the reply stream itself, not through a handler.
-                var tokenReturn = Instance.GetPasswordResetToken(useridHandle);
+                var tokenReturn = Instance.GetPasswordResetToken(userIdHandle);
 
                 var size = 0;
                 size += StringMarshaller.SizeOf(tokenReturn);
@@ -689,17 +689,17 @@ namespace Ixvera.IFace.Aai
                 // reply handler. This case is excluded from logging in LogCall.
                 case FunctionID.USERSANDGROUPSSERVER_TEST_SMART_CARD:
             {
-                var objectNameHandle = StringMarshaller.Decode(data.Reader, ch);
-                var dllPathHandle = StringMarshaller.Decode(data.Reader, ch);
-                var pinCodeHandle = StringMarshaller.Decode(data.Reader, ch);
-                var useSslHandle = BoolMarshaller.Decode(data.Reader, ch);
-                var needClientAuthHandle = BoolMarshaller.Decode(data.Reader, ch);
-                var keySizeHandle = IntMarshaller.Decode(data.Reader, ch);
-                var algorithmHandle = StringMarshaller.Decode(data.Reader, ch);
+                var userPrincipalNameHandle = StringMarshaller.Decode(data.Reader, ch);
+                var certificateHashHandle = StringMarshaller.Decode(data.Reader, ch);
+                var certificateSubjectHandle = StringMarshaller.Decode(data.Reader, ch);
+                var requirePinCodeHandle = BoolMarshaller.Decode(data.Reader, ch);
+                var acceptCardsFromUnknownDomainsHandle = BoolMarshaller.Decode(data.Reader, ch);
+                var groupForCardsFromUnknownDomainsHandle = IntMarshaller.Decode(data.Reader, ch);
+                var plainTextPasswordHandle = StringMarshaller.Decode(data.Reader, ch);
                 var replyHandlerHandle = TestSmartCardReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
-                Instance.TestSmartCard(objectNameHandle, dllPathHandle, pinCodeHandle, useSslHandle, needClientAuthHandle, keySizeHandle, algorithmHandle, replyHandlerHandle);
+                Instance.TestSmartCard(userPrincipalNameHandle, certificateHashHandle, certificateSubjectHandle, requirePinCodeHandle, acceptCardsFromUnknownDomainsHandle, groupForCardsFromUnknownDomainsHandle, plainTextPasswordHandle, replyHandlerHandle);
 
                 int size = 0;
                 toSend = ch.Allocate(size);
@@ -720,11 +720,11 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_TEST_NFC_CARD:
             {
-                var stringHandle = StringMarshaller.Decode(data.Reader, ch);
+                var formattedUidHandle = StringMarshaller.Decode(data.Reader, ch);
                 var replyHandlerHandle = TestNfcCardReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
-                Instance.TestNfcCard(stringHandle, replyHandlerHandle);
+                Instance.TestNfcCard(formattedUidHandle, replyHandlerHandle);
 
                 int size = 0;
                 toSend = ch.Allocate(size);

@@ -235,7 +235,7 @@ namespace Security.Tests
 		public void SetUserSessionTimerExpirationEnabled(bool enabled) { Notify(o => o.UserSessionTimerExpirationChanged(enabled)); }
 		public void SetUserSessionTimeout(int timeout) { Notify(o => o.UserSessionTimeoutChanged(timeout)); }
 		public void SetDisableUserAfterTooManyFailedPasswordAttempts(bool enabled) { Notify(o => o.DisableUserAfterTooManyFailedPasswordAttemptsChanged(enabled)); }
-		public void SetMaxNofFailedPasswordAttempts(int timeout) { Notify(o => o.MaxNofFailedPasswordAttemptsChanged(timeout)); }
+		public void SetMaxNofFailedPasswordAttempts(int max) { Notify(o => o.MaxNofFailedPasswordAttemptsChanged(max)); }
 		public void SetRequireFullyQualifiedJobOwner(bool requireFullyQualifiedJobOwner) { Notify(o => o.RequireFullyQualifiedJobOwnerChanged(requireFullyQualifiedJobOwner)); }
 		public void SetCheckPasswordComplexityEnabled(bool enabled) { Notify(o => o.CheckPasswordComplexityChanged(enabled)); }
 		public void SetPasswordMinLength(int minLength) { Notify(o => o.PasswordMinLengthChanged(minLength)); }
