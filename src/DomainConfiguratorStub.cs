@@ -92,14 +92,14 @@ namespace Ixvera.IFace.Aai {
           break;
         }
         case FunctionID.DOMAINCONFIGURATOR_SUBSCRIBE: {
-          string id = StringMarshaller.Decode(data.Reader, ch);
+          string clientName = StringMarshaller.Decode(data.Reader, ch);
           // Decoding a callback here yields a proxy on the server side; the instance keeps it to
           // send notifications later.
           IDomainNotifications notifications = DomainNotificationsMarshaller.Decode(data.Reader, ch, mBrokers);
           // The request stream is freed before calling the instance, so every argument must be
           // decoded before this line; reading data afterwards would touch a released buffer.
           ch.Free(data);
-          Instance.Subscribe(id, notifications);
+          Instance.Subscribe(clientName, notifications);
           int returnSize = 0; // return type size + handled exceptions
           resultStream = ch.Allocate(returnSize);
           break;
@@ -154,15 +154,15 @@ namespace Ixvera.IFace.Aai {
           break;
         }
         case FunctionID.DOMAINCONFIGURATOR_TEST_DOMAIN: {
-          string hostname = StringMarshaller.Decode(data.Reader, ch);
-          string testUsername = StringMarshaller.Decode(data.Reader, ch);
+          string username = StringMarshaller.Decode(data.Reader, ch);
           // The test password arrives as a plain decoded string; this method is excluded from
           // logging for that reason.
-          string testPassword = StringMarshaller.Decode(data.Reader, ch);
+          string plainTextPassword = StringMarshaller.Decode(data.Reader, ch);
+          string userId = StringMarshaller.Decode(data.Reader, ch);
           Domain domain = DomainMarshaller.Decode(data.Reader, ch, mBrokers);
           ITestDomainReplyHandler replyHandler = TestDomainReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
           ch.Free(data);
-          Instance.TestDomain(hostname, testUsername, testPassword, domain, replyHandler);
+          Instance.TestDomain(username, plainTextPassword, userId, domain, replyHandler);
           int returnSize = 0; // return type size + handled exceptions
           resultStream = ch.Allocate(returnSize);
           break;
@@ -170,41 +170,41 @@ namespace Ixvera.IFace.Aai {
         case FunctionID.DOMAINCONFIGURATOR_AUTHENTICATE_USER: {
           string loginName = StringMarshaller.Decode(data.Reader, ch);
           string loginPassword = StringMarshaller.Decode(data.Reader, ch);
-          string hostname = StringMarshaller.Decode(data.Reader, ch);
+          string domainName = StringMarshaller.Decode(data.Reader, ch);
           IAuthenticateUserReplyHandler replyHandler = AuthenticateUserReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
           ch.Free(data);
-          Instance.AuthenticateUser(loginName, loginPassword, hostname, replyHandler);
+          Instance.AuthenticateUser(loginName, loginPassword, domainName, replyHandler);
           int returnSize = 0; // return type size + handled exceptions
           resultStream = ch.Allocate(returnSize);
           break;
         }
         case FunctionID.DOMAINCONFIGURATOR_GET_EMAIL_ADDRESS_WITHOUT_LOGGED_IN_OPERATOR: {
-          string searchOperator = StringMarshaller.Decode(data.Reader, ch);
+          string filter = StringMarshaller.Decode(data.Reader, ch);
           IGetEmailAddressesReplyHandler emailReplyHandler = GetEmailAddressesReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
           ch.Free(data);
-          Instance.GetEmailAddressWithoutLoggedInOperator(searchOperator, emailReplyHandler);
+          Instance.GetEmailAddressWithoutLoggedInOperator(filter, emailReplyHandler);
           int returnSize = 0; // return type size + handled exceptions
           resultStream = ch.Allocate(returnSize);
           break;
         }
         case FunctionID.DOMAINCONFIGURATOR_GET_EMAIL_ADDRESS_WITH_LOGGED_IN_OPERATOR: {
-          string searchOperator = StringMarshaller.Decode(data.Reader, ch);
-          string hostname = StringMarshaller.Decode(data.Reader, ch);
-          string loginName = StringMarshaller.Decode(data.Reader, ch);
+          string authenticationUserPrincipalName = StringMarshaller.Decode(data.Reader, ch);
+          string plainTextPassword = StringMarshaller.Decode(data.Reader, ch);
+          string filter = StringMarshaller.Decode(data.Reader, ch);
           IGetEmailAddressesReplyHandler emailReplyHandler = GetEmailAddressesReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
           ch.Free(data);
-          Instance.GetEmailAddressWithLoggedInOperator(searchOperator, hostname, loginName, emailReplyHandler);
+          Instance.GetEmailAddressWithLoggedInOperator(authenticationUserPrincipalName, plainTextPassword, filter, emailReplyHandler);
           int returnSize = 0; // return type size + handled exceptions
           resultStream = ch.Allocate(returnSize);
           break;
         }
         case FunctionID.DOMAINCONFIGURATOR_GET_DOMAIN_GROUPS: {
-          string searchOperator = StringMarshaller.Decode(data.Reader, ch);
-          string hostname = StringMarshaller.Decode(data.Reader, ch);
-          string loginName = StringMarshaller.Decode(data.Reader, ch);
+          string domainName = StringMarshaller.Decode(data.Reader, ch);
+          string authenticationUserPrincipalName = StringMarshaller.Decode(data.Reader, ch);
+          string plainTextPassword = StringMarshaller.Decode(data.Reader, ch);
           IGetDomainGroupsReplyHandler replyHandler = GetDomainGroupsReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
           ch.Free(data);
-          Instance.GetDomainGroups(searchOperator, hostname, loginName, replyHandler);
+          Instance.GetDomainGroups(domainName, authenticationUserPrincipalName, plainTextPassword, replyHandler);
           int returnSize = 0; // return type size + handled exceptions
           resultStream = ch.Allocate(returnSize);
           break;

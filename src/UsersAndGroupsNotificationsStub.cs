@@ -113,10 +113,10 @@ namespace Ixvera.IFace.Aai {
 
 				case FunctionID.USERSANDGROUPSNOTIFICATIONS_CARD_STATUS_CHANGED: {
 					CardStatus status = CardStatusMarshaller.Decode(data.Reader, ch);
-					System.String domain = StringMarshaller.Decode(data.Reader, ch);
+					System.String readerId = StringMarshaller.Decode(data.Reader, ch);
 					List<CardUser> users = CardUserListMarshaller.Decode(data.Reader, ch, mBrokers);
 					ch.Free(data);
-					Instance.CardStatusChanged(status, domain, users);
+					Instance.CardStatusChanged(status, readerId, users);
 					{
 						int sizenr = 0;
 						retVal = ch.Allocate(sizenr);
