@@ -417,13 +417,9 @@ public class AAServiceConnector : Ixvera.Proglibs.Ipc2.Connector
 		dependingInterfaceNames.Add("userlogin");
 		dependingInterfaceNames.Add("datetime");
 		{
-			// The broker set and instance are captured in locals so the stub factory closure
-			// always builds stubs for this registration, whichever connection asks later.
-			var stub_brokers = brokers;
-			var stub_instance = instance;
 			Func<object, int, ConnectionHandler, IStub> stub_func = (object key, int id, ConnectionHandler ch) =>
 			{
-				return stub_brokers.Aai.MakeAAServiceStub(key, id, ch, stub_brokers, stub_instance);
+				return brokers.Aai.MakeAAServiceStub(key, id, ch, brokers, instance);
 			};
 			// Stubs are created lazily, one per connection, through stub_func rather than up
 			// front.

@@ -34,18 +34,18 @@ namespace Ixvera.IFace.Aai
 		{
 			IServerSession serverSessionResult = null;
 			// The same 4-byte id that Encode writes.
-			int serverSesionId = data.ReadInt32();
+			int serverSessionId = data.ReadInt32();
 			if (!ch.IsServer)
 			{
 				// Reuses an existing proxy for this id when there is one, so one remote object
 				// maps to one proxy per connection.
 				serverSessionResult =
-									ch.GetOrCreateProxy(serverSesionId, (stubId, handler) => brokers.Aai.MakeServerSessionProxy(stubId, handler, brokers)) as IServerSession;
+									ch.GetOrCreateProxy(serverSessionId, (stubId, handler) => brokers.Aai.MakeServerSessionProxy(stubId, handler, brokers)) as IServerSession;
 				return serverSessionResult;
 			}
 			// On a server the id must already name a stub handed out earlier, whose own instance
 			// is returned.
-			IStub serverSessionStub = ch.GetStub(serverSesionId);
+			IStub serverSessionStub = ch.GetStub(serverSessionId);
 			serverSessionResult = brokers.Aai.GetServerSessionInstance(serverSessionStub);
 			return serverSessionResult;
 		}

@@ -18,8 +18,8 @@ namespace Ixvera.IFace.Aai
 			// remote stub id is sent back.
 			if (ch.IsServer)
 			{
-				IProxy syntheticProxy = usersAndGroupsNotifications as IProxy;
-				toSend.Write(syntheticProxy.StubId);
+				IProxy proxy = usersAndGroupsNotifications as IProxy;
+				toSend.Write(proxy.StubId);
 			}
 			else
 			{
