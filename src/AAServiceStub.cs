@@ -80,7 +80,7 @@ namespace Ixvera.IFace.Aai
 				case FunctionID.AASERVICE_REGISTER_CLIENT:
 					
 					// Arguments must be read before the request stream is freed.
-					string name = (string) StringMarshaller.Decode(data.Reader, ch);
+					string name = StringMarshaller.Decode(data.Reader, ch);
 					ch.Free(data);
 					IServerSession returnValue = Instance.RegisterClient(name);
 					
@@ -92,7 +92,7 @@ namespace Ixvera.IFace.Aai
 					break;
 				case FunctionID.AASERVICE_GET_SETTINGS_SERVER:
 					
-					string name1 = (string) StringMarshaller.Decode(data.Reader, ch);
+					string name1 = StringMarshaller.Decode(data.Reader, ch);
 					ch.Free(data);
 					ISettings returnValue1 = Instance.GetSettingsServer(name1);
 					

@@ -142,7 +142,7 @@ namespace Ixvera.IFace.Aai
             IntMarshaller.Encode(bytes.Writer, (int) (FunctionID.AUTHENTICATIONREPLYHANDLER_SUCCEEDED), mConnectionHandler);
             // The user is written before the messages, and the receiving side must read them in
             // that order.
-            Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(bytes.Writer, info, mConnectionHandler, (Ixvera.IFace.Userlogin.IInterfaceBrokers) mBrokers);
+            Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(bytes.Writer, info, mConnectionHandler, mBrokers);
             UserMessageListMarshaller.Encode(bytes.Writer, messages, mConnectionHandler, mBrokers);
             
 

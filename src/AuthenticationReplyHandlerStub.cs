@@ -93,7 +93,7 @@ namespace Ixvera.IFace.Aai
                     
                     // Arguments must be decoded in the same order the sender encoded them: the
                     // user first, then the message list.
-                    LoggedInUser loggedInUser = LoggedInUserMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                    LoggedInUser loggedInUser = LoggedInUserMarshaller.Decode(data.Reader, ch, mBrokers);
                     
                     List<UserMessage> messages = UserMessageListMarshaller.Decode(data.Reader, ch, mBrokers);
                     

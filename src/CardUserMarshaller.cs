@@ -31,12 +31,12 @@ namespace Ixvera.IFace.Aai {
       Datetime.DateTime __tempbegin_date= item.BeginDate;
       toSend.Write(__tempbegin_date != (Datetime.DateTime) null);
       if(__tempbegin_date != (Datetime.DateTime) null) {
-        Datetime.DateTimeMarshaller.Encode(toSend, __tempbegin_date, ch,(Datetime.IInterfaceBrokers)brokers);
+        Datetime.DateTimeMarshaller.Encode(toSend, __tempbegin_date, ch,brokers);
       }
       Datetime.DateTime __tempexpiration_date= item.ExpirationDate;
       toSend.Write(__tempexpiration_date != (Datetime.DateTime) null);
       if(__tempexpiration_date != (Datetime.DateTime) null) {
-        Datetime.DateTimeMarshaller.Encode(toSend, __tempexpiration_date, ch,(Datetime.IInterfaceBrokers)brokers);
+        Datetime.DateTimeMarshaller.Encode(toSend, __tempexpiration_date, ch,brokers);
       }
       string __tempformatted_uid= item.FormattedUid;
       toSend.Write(__tempformatted_uid != null);
@@ -56,10 +56,10 @@ namespace Ixvera.IFace.Aai {
         __res.CertificateHash = StringMarshaller.Decode(data, ch);
       }
       if(data.ReadBoolean()) {
-        __res.BeginDate = Datetime.DateTimeMarshaller.Decode(data, ch,(Datetime.IInterfaceBrokers)brokers);
+        __res.BeginDate = Datetime.DateTimeMarshaller.Decode(data, ch,brokers);
       }
       if(data.ReadBoolean()) {
-        __res.ExpirationDate = Datetime.DateTimeMarshaller.Decode(data, ch,(Datetime.IInterfaceBrokers)brokers);
+        __res.ExpirationDate = Datetime.DateTimeMarshaller.Decode(data, ch,brokers);
       }
       if(data.ReadBoolean()) {
         __res.FormattedUid = StringMarshaller.Decode(data, ch);

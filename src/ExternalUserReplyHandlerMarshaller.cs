@@ -137,9 +137,7 @@ namespace Ixvera.IFace.Aai
             IntMarshaller.Encode(bytes.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(bytes.Writer, mModuleId, mConnectionHandler);
             IntMarshaller.Encode(bytes.Writer, (int) (FunctionID.EXTERNALUSERREPLYHANDLER_DONE), mConnectionHandler);
-            // The broker is cast to the Userlogin interface; it must implement it or the cast
-            // throws.
-            Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(bytes.Writer, user, mConnectionHandler, (Ixvera.IFace.Userlogin.IInterfaceBrokers) mBrokers);
+            Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(bytes.Writer, user, mConnectionHandler, mBrokers);
 
             
 
@@ -195,10 +193,8 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.EXTERNALUSERREPLYHANDLER_DONE:
                     {
-                        // Decoding must use the same Userlogin broker cast that the proxy used to
-                        // encode.
                         var user = Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Decode(
-                            data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers) mBrokers);
+                            data.Reader, ch, mBrokers);
 
                         // Freed after decoding and before Done, so the user object is already
                         // separate from the pooled buffer.

@@ -40,9 +40,7 @@ namespace Ixvera.IFace.Aai {
       // A null privilege list is rejected here before any list bytes are written, because the list
       // has no null marker on the wire.
       Ixvera.Proglibs.Dus.Dus.Assert(__tempprivileges != null, "Marshalling error: Non-optional element \'item.Privileges\' in struct \'Group\' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\aai.ifcodegen\\generated\\cs2\\aai\\csharp2\\src\\GroupMarshaller.cs", 64, "Encode");
-      // The brokers are cast to the Userlogin interface; a brokers object that does not implement
-      // it throws InvalidCastException.
-      Userlogin.PrivilegeListMarshaller.Encode(toSend, __tempprivileges, ch, (Userlogin.IInterfaceBrokers)brokers);
+      Userlogin.PrivilegeListMarshaller.Encode(toSend, __tempprivileges, ch, brokers);
     } 
 
     // Dissasembly Function
@@ -63,7 +61,7 @@ namespace Ixvera.IFace.Aai {
         __res.DistinguishedName = StringMarshaller.Decode(data, ch);
       }
       // Decode always assigns a list here, replacing the empty default.
-      __res.Privileges = Userlogin.PrivilegeListMarshaller.Decode(data, ch, (Userlogin.IInterfaceBrokers)brokers);
+      __res.Privileges = Userlogin.PrivilegeListMarshaller.Decode(data, ch, brokers);
       return __res;
     } 
   }

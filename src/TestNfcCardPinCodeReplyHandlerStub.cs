@@ -64,7 +64,7 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.TESTNFCCARDPINCODEREPLYHANDLER_DONE:
                     {
-                        DomainOperationResult result = (DomainOperationResult)DomainOperationResultMarshaller.Decode(data.Reader, ch);
+                        DomainOperationResult result = DomainOperationResultMarshaller.Decode(data.Reader, ch);
                         // The request buffer is freed after decoding and before the handler runs,
                         // so the handler never sees it.
                         ch.Free(data);

@@ -59,7 +59,7 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.TESTSMARTCARDREPLYHANDLER_DONE:
                     {
-                        TestSmartCardResult result = (TestSmartCardResult)TestSmartCardResultMarshaller.Decode(data.Reader, ch, mBrokers);
+                        TestSmartCardResult result = TestSmartCardResultMarshaller.Decode(data.Reader, ch, mBrokers);
                         // The request buffer is freed before the handler runs; the decoded result
                         // no longer depends on it.
                         ch.Free(data);

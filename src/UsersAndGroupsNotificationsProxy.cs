@@ -158,7 +158,7 @@ namespace Ixvera.IFace.Aai {
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
       IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_USER_AT_MACHINE_LOGGED_IN, mConnectionHandler);
-      Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(msg.Writer, user, mConnectionHandler, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+      Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(msg.Writer, user, mConnectionHandler, mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
       GC.KeepAlive(this);
@@ -170,7 +170,7 @@ namespace Ixvera.IFace.Aai {
       IntMarshaller.Encode(msg.Writer, StubId, mConnectionHandler);
       ByteMarshaller.Encode(msg.Writer, mModuleId, mConnectionHandler);
       IntMarshaller.Encode(msg.Writer, (int)FunctionID.USERSANDGROUPSNOTIFICATIONS_USER_AT_MACHINE_LOGGED_OUT, mConnectionHandler);
-      Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(msg.Writer, user, mConnectionHandler, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+      Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Encode(msg.Writer, user, mConnectionHandler, mBrokers);
       ByteStream answer = mConnectionHandler.Send(msg, true);
       mConnectionHandler.Free(answer);
       GC.KeepAlive(this);

@@ -170,10 +170,7 @@ namespace Ixvera.IFace.Aai {
 				break;
 
 				case FunctionID.USERSANDGROUPSNOTIFICATIONS_USER_AT_MACHINE_LOGGED_IN: {
-					// The brokers are cast to the Userlogin broker interface because LoggedInUser
-					// belongs to that interface module. This only works if the concrete brokers
-					// object implements both interfaces.
-					Ixvera.IFace.Userlogin.LoggedInUser user = Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Decode(data.Reader, ch, ((Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers));
+					Ixvera.IFace.Userlogin.LoggedInUser user = Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Decode(data.Reader, ch, mBrokers);
 					ch.Free(data);
 					Instance.UserAtMachineLoggedIn(user);
 					{
@@ -184,7 +181,7 @@ namespace Ixvera.IFace.Aai {
 				break;
 
 				case FunctionID.USERSANDGROUPSNOTIFICATIONS_USER_AT_MACHINE_LOGGED_OUT: {
-					Ixvera.IFace.Userlogin.LoggedInUser loggedInUser = Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Decode(data.Reader, ch, ((Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers));
+					Ixvera.IFace.Userlogin.LoggedInUser loggedInUser = Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Decode(data.Reader, ch, mBrokers);
 					ch.Free(data);
 					Instance.UserAtMachineLoggedOut(loggedInUser);
 					{

@@ -276,12 +276,9 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_LOG_IN_USER_AT_MACHINE:
             {
-                // The user-login types belong to another interface namespace, so the brokers are
-                // cast to its broker interface. The cast throws if mBrokers does not also
-                // implement that interface.
-                var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, mBrokers);
                 var plainTextPasswordHandle = StringMarshaller.Decode(data.Reader, ch);
-                var privilegesHandle = Ixvera.IFace.Userlogin.PrivilegeListMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var privilegesHandle = Ixvera.IFace.Userlogin.PrivilegeListMarshaller.Decode(data.Reader, ch, mBrokers);
                 var replyHandlerHandle = AuthenticationReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
@@ -294,7 +291,7 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_LOG_IN_EXTERNAL_USER_AT_MACHINE:
             {
-                var loggedInUserHandle = Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var loggedInUserHandle = Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Decode(data.Reader, ch, mBrokers);
                 var replyHandlerHandle = ExternalUserReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
@@ -332,7 +329,7 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_CREATE_NONCE:
             {
-                var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
                 // This is a synchronous call. The reply size is measured from the returned string
@@ -348,10 +345,10 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_AUTHENTICATE_USER_NOT_AT_MACHINE:
             {
-                var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, mBrokers);
                 var hostnameHandle = StringMarshaller.Decode(data.Reader, ch);
                 var plainTextPasswordHandle = StringMarshaller.Decode(data.Reader, ch);
-                var privilegesHandle = Ixvera.IFace.Userlogin.PrivilegeListMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var privilegesHandle = Ixvera.IFace.Userlogin.PrivilegeListMarshaller.Decode(data.Reader, ch, mBrokers);
                 var replyHandlerHandle = AuthenticationReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
@@ -364,10 +361,10 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_AUTHENTICATE_USER_NOT_AT_MACHINE_SYNC:
             {
-                var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var userLoginIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, mBrokers);
                 var hostnameHandle = StringMarshaller.Decode(data.Reader, ch);
                 var plainTextPasswordHandle = StringMarshaller.Decode(data.Reader, ch);
-                var privilegesHandle = Ixvera.IFace.Userlogin.PrivilegeListMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var privilegesHandle = Ixvera.IFace.Userlogin.PrivilegeListMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
                 // This is the synchronous counterpart of the case above. It takes no reply handler
@@ -398,7 +395,7 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_IS_USER_ALLOWED_TO_ACCESS_JOB:
             {
-                var loggedInUserHandle = Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var loggedInUserHandle = Ixvera.IFace.Userlogin.LoggedInUserMarshaller.Decode(data.Reader, ch, mBrokers);
                 var jobOwnerHandle = StringMarshaller.Decode(data.Reader, ch);
                 ch.Free(data);
 
@@ -413,7 +410,7 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_CHANGE_PASSWORD:
             {
-                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, mBrokers);
                 var oldPasswordHandle = StringMarshaller.Decode(data.Reader, ch);
                 var newPasswordHandle = StringMarshaller.Decode(data.Reader, ch);
                 var replyHandlerHandle = ChangePasswordReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
@@ -428,7 +425,7 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_GET_PASSWORD_RESET_TOKEN:
             {
-                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
 
                 // The reset token travels back in the reply stream itself, not through a handler.
@@ -443,7 +440,7 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_IS_PASSWORD_RESET_TOKEN_VALID:
             {
-                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, mBrokers);
                 var tokenHandle = StringMarshaller.Decode(data.Reader, ch);
                 ch.Free(data);
 
@@ -458,7 +455,7 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_RESET_PASSWORD:
             {
-                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, mBrokers);
                 var newPasswordHandle = StringMarshaller.Decode(data.Reader, ch);
                 var replyHandlerHandle = ChangePasswordReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
@@ -733,7 +730,7 @@ namespace Ixvera.IFace.Aai
 
                 case FunctionID.USERSANDGROUPSSERVER_TEST_NFC_CARD_PIN_CODE:
             {
-                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, (Ixvera.IFace.Userlogin.IInterfaceBrokers)mBrokers);
+                var userIdHandle = Ixvera.IFace.Userlogin.UserLoginIdMarshaller.Decode(data.Reader, ch, mBrokers);
                 var pinCodeHandle = StringMarshaller.Decode(data.Reader, ch);
                 var replyHandlerHandle = TestNfcCardPinCodeReplyHandlerMarshaller.Decode(data.Reader, ch, mBrokers);
                 ch.Free(data);
