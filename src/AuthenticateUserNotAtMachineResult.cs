@@ -27,8 +27,8 @@ public class AuthenticateUserNotAtMachineResult {
 			Messages = null;
 		} else {
 			Messages = new List<UserMessage>(orig.Messages.Count);
-			foreach(UserMessage entry1 in orig.Messages) {
-				Messages.Add(entry1);
+			foreach(UserMessage entry in orig.Messages) {
+				Messages.Add(entry);
 			}
 		}
 	}

@@ -47,8 +47,8 @@ namespace Ixvera.IFace.Aai
             // The module byte is read only to move past it. The stub id was already consumed by
             // the connection when it routed the request here.
             ByteMarshaller.Decode(data.Reader, ch);
-            int methodId0 = IntMarshaller.Decode(data.Reader, ch);
-            FunctionID methodId = (FunctionID)methodId0;
+            int methodAsInt = IntMarshaller.Decode(data.Reader, ch);
+            FunctionID methodId = (FunctionID)methodAsInt;
             switch (methodId)
             {
 
@@ -177,7 +177,7 @@ namespace Ixvera.IFace.Aai
                 // An unknown function id means client and server disagree on the interface, and
                 // the call is treated as fatal.
                 default:
-                Dus.Fatal("Unsupported method: " + methodId0);
+                Dus.Fatal("Unsupported method: " + methodAsInt);
                 break;
             }
 
