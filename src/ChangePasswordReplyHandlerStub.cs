@@ -99,9 +99,9 @@ namespace Ixvera.IFace.Aai
 						// Arguments are decoded before the incoming buffer is freed, and the
 						// buffer is freed before calling the handler, so it is not held during a
 						// possibly slow callback.
-						UserMessageList infoMessage = UserMessageListMarshaller.Decode(data.Reader, ch, mBrokers);
+						UserMessageList messages = UserMessageListMarshaller.Decode(data.Reader, ch, mBrokers);
 						ch.Free(data);
-						Instance.Succeeded(infoMessage);
+						Instance.Succeeded(messages);
 						int size = 0;
 						result = ch.Allocate(size);
 						break;
